@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
 
     public bool BoughtNoAds()
     {
-        return true;
+        return hasBoughtNoAds;
     }
 
     public void RegisterBoughtNoAds()

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LineArm : MonoBehaviour {
+public class LineArm : ICuttable {
     
 	public void Awake() {
         arm = transform.FindChild("Arm");
@@ -24,6 +24,10 @@ public class LineArm : MonoBehaviour {
 
     public void Kill() {
         arm.gameObject.SetActive(false);
+    }
+
+    public override void Cut() {
+        Kill();
     }
 
     public Transform start, end;

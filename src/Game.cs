@@ -1,0 +1,6 @@
+public class Game {
+    public enum GameState {
+        Menu,
+        Play
+    }
+}

@@ -1,0 +1,6 @@
+public enum GooglePlayLoginStatus
+{
+    NeverTried,
+    Succeeded,
+    Failed
+}

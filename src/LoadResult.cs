@@ -1,0 +1,5 @@
+public struct LoadResult<T>
+{
+    public bool success;
+    public T value;
+}

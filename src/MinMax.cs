@@ -1,0 +1,4 @@
+public struct MinMax {
+    public float min;
+    public float max;
+}

@@ -1,0 +1,5 @@
+public enum ShipId
+{
+    ship1,
+    ship2
+}
