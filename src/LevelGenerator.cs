@@ -85,6 +85,8 @@ public class LevelGenerator : MonoBehaviour {
                         end = j;
                         length += newRoot[j].length;
                     }
+                    else
+                        break;
                 }
                 MinMax allowedLength = LevelValuesStdMode.allowedDeathBounceLength.GetRange(target);
                 if (length >= allowedLength.min && length <= allowedLength.max && LevelValuesStdMode.chanceOfDeathBounce.GetRandomBool(target)) {
@@ -145,7 +147,7 @@ public class LevelGenerator : MonoBehaviour {
         else if (currentLength >= speedMinMax.min && currentLength <= speedMinMax.max && LevelValuesStdMode.chanceOfSpeed.GetRandomBool(target)) {
             toSpawn = theme.speeder;
         }
-        else if (currentScore <= target * 0.6f && !shieldGenerated && LevelValuesStdMode.chanceOfShield.GetPercent(target) > 0f) {
+        else if (currentScore <= target * 0.6f && !shieldGenerated && LevelValuesStdMode.chanceOfShield.GetRandomBool(target)) {
             toSpawn = theme.shield;
             breaks = new List<float>() { LevelValuesStdMode.allowedShieldLength.GetRandomValue(target) };
             shieldGenerated = true;
@@ -199,10 +201,10 @@ public class LevelGenerator : MonoBehaviour {
                 toReturn = theme.blinkerDeathBounce;
                 break;
             case LineType.blinkBreakDeath:
-                toReturn = theme.blinkerDeathBounce;
+                toReturn = theme.blinkerBreakDeath;
                 break;
             case LineType.blinkBreakBounce:
-                toReturn = theme.blinkerDeathBounce;
+                toReturn = theme.blinkerBreakBounce;
                 break;
             case LineType.colorSwitch:
                 toReturn = theme.colorSwitcher;

@@ -242,6 +242,7 @@ public class GameTests : IDisposable
 
         Assert.DoesNotContain(Rounds(() => Follow(19)).SelectMany(run => run), line => line.Type == LineType.blinkDeathBounce);
         Assert.Contains(Rounds(() => Follow(20)).SelectMany(run => run), line => line.Type == LineType.blinkDeathBounce);
+        Assert.Contains(Enumerable.Range(0, 400).Select(i => Follow(35)), run => run.Any(line => line.Type == LineType.blinkDeathBounce) && run.Any(line => line.Type == LineType.bounce));
         Assert.Equal(LineType.death, scene.generator.GetDeath().Type);
         Assert.Equal(1.10f, scene.generator.GetTimeScale(15));
     }
