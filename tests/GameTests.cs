@@ -52,9 +52,9 @@ public class GameTests : IDisposable
         return scene.generator.Generate(level, 0, Breaks(level), state);
     }
 
-    static List<List<Line>> Rounds(Func<List<Line>> round)
+    static List<List<Line>> Rounds(Func<List<Line>> round, int count = 60)
     {
-        return Enumerable.Range(0, 60).Select(i => round()).ToList();
+        return Enumerable.Range(0, count).Select(i => round()).ToList();
     }
 
     static float Length(IEnumerable<Line> lines)
@@ -242,7 +242,7 @@ public class GameTests : IDisposable
 
         Assert.DoesNotContain(Rounds(() => Follow(19)).SelectMany(run => run), line => line.Type == LineType.blinkDeathBounce);
         Assert.Contains(Rounds(() => Follow(20)).SelectMany(run => run), line => line.Type == LineType.blinkDeathBounce);
-        Assert.Contains(Enumerable.Range(0, 400).Select(i => Follow(35)), run => run.Any(line => line.Type == LineType.blinkDeathBounce) && run.Any(line => line.Type == LineType.bounce));
+        Assert.Contains(Rounds(() => Follow(35), 400), run => run.Any(line => line.Type == LineType.blinkDeathBounce) && run.Any(line => line.Type == LineType.bounce));
         Assert.Equal(LineType.death, scene.generator.GetDeath().Type);
         Assert.Equal(1.10f, scene.generator.GetTimeScale(15));
     }
