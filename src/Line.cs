@@ -16,7 +16,6 @@ public class Line : MonoBehaviour {
                 Type == LineType.doubleBreak ||
                 Type == LineType.blinkBreakBounce ||
                 Type == LineType.blinkBreakDeath ||
-                Type == LineType.blinkBreakDeath ||
                 Type == LineType.shield;
 	}
 
