@@ -169,8 +169,7 @@ public class LevelGenerator : MonoBehaviour {
     }
 
     public Line GetDeath() {
-        Line spawned = Instantiate(theme.killer, gameWorld);
-        return spawned;
+        return Instantiate(theme.killer, gameWorld);
     }
 
 
