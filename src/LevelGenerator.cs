@@ -98,11 +98,11 @@ public class LevelGenerator : MonoBehaviour {
             }
         }
         List<Line> output = new List<Line>();
-        foreach (TypeAndLength type in newRoot) {
-            Line line = Instantiate(TypeToPrototype(type.type), gameWorld);
-            if (type.type != LineType.arm)
-                line.transform.localScale = new Vector3(1f, type.length, 1f);
-            if (type.type == LineType.arm) {
+        foreach (TypeAndLength typeAndLength in newRoot) {
+            Line line = Instantiate(TypeToPrototype(typeAndLength.type), gameWorld);
+            if (typeAndLength.type != LineType.arm)
+                line.transform.localScale = new Vector3(1f, typeAndLength.length, 1f);
+            if (typeAndLength.type == LineType.arm) {
                 if (totalArmCount % 2 == 1) {
                     line.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
                 }
@@ -173,8 +173,8 @@ public class LevelGenerator : MonoBehaviour {
     }
 
 
-    LineType GetOtherNonWhite(LineType ot) {
-        return (ot == LineType.death) ? LineType.bounce : LineType.death;
+    LineType GetOtherNonWhite(LineType type) {
+        return (type == LineType.death) ? LineType.bounce : LineType.death;
     }
 
     public void OnDeathOrLevelUp() {
